@@ -83,7 +83,7 @@ public class Gobelet : MonoBehaviour {
 		}
 		transform.localRotation = rot0;
 	}
-	public IEnumerator coMove(Vector3 v, bool constant) {
+	public IEnumerator coMove(Vector3 v, bool constant = false) {
 		float startTime = game.time;
 		Vector3 position = transform.localPosition;
 		Vector3 ballOrigPos = ball.transform.localPosition;

@@ -14,4 +14,9 @@ namespace PluginProps
 	/// </summary>
 	public enum AdUserPos{TOPLEFT=3, TOP=34, TOPRIGHT=6, LEFT=17, CENTER=48, RIGHT=20, BOTTOMLEFT=9, BOTTOM=40, BOTTOMRIGHT=12}
 	public enum AdUserType{BANNER=1 , SQUARE=2}
+
+	[System.Serializable]
+	public class ADController{
+		public AdUserType type;
+	}
 }

@@ -1,0 +1,38 @@
+// Stand-in for the Facebook SDK's MiniJSON (not the SDK's code): the parsing is handed on to System.Text.Json.
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace Facebook.MiniJSON
+{
+	public static class Json
+	{
+		// Objects become Dictionary<string, object>, arrays List<object>, numbers long or double.
+		public static object Deserialize(string json)
+		{
+			if (string.IsNullOrEmpty(json)) return null;
+			using (var doc = JsonDocument.Parse(json))
+				return Convert(doc.RootElement);
+		}
+
+		static object Convert(JsonElement e)
+		{
+			switch (e.ValueKind) {
+				case JsonValueKind.Object:
+					var d = new Dictionary<string, object>();
+					foreach (var p in e.EnumerateObject()) d[p.Name] = Convert(p.Value);
+					return d;
+				case JsonValueKind.Array:
+					var l = new List<object>();
+					foreach (var i in e.EnumerateArray()) l.Add(Convert(i));
+					return l;
+				case JsonValueKind.String: return e.GetString();
+				case JsonValueKind.Number:
+					long n;
+					return e.TryGetInt64(out n) ? (object)n : e.GetDouble();
+				case JsonValueKind.True: return true;
+				case JsonValueKind.False: return false;
+				default: return null;
+			}
+		}
+	}
+}
