@@ -447,7 +447,7 @@ public class Game : MonoBehaviour {
 	}
 
 	float nextMelangeTime;
-	void onEnable()
+	void OnEnable()
 	{
 		nextMelangeTime = time;
 	}
