@@ -96,17 +96,17 @@ public class Scene {
 				+ (hud.playButton.enabled ? "   play button shown" : ""));
 		var cups = CupsFromLeft();
 		int ball = cups.IndexOf(Gobelet.hasBall);
-		lines.Add("  cups: " + string.Join(" ", cups.Select((g, i) => (i + 1) + (g.transform.localPosition.y > 0.05f ? ":raised" : ":down")))
+		lines.Add("  cups: " + string.Join(" ", cups.Select((g, i) => (i + 1) + (g.transform.localPosition.y > g.localPosOrig.y + 0.05f ? ":raised" : ":down")))
 			+ (ball < 0 ? "   ball on the table" : "   ball under cup " + (ball + 1)));
 		return string.Join(Environment.NewLine, lines);
 	}
 
-	// Enabled, not transparent, with text, in a shown panel and on the screen.
+	// Enabled, not transparent, with text, in a shown panel and at least partly on the screen.
 	bool visible(UILabel l) {
 		var p = NGUITools.FindInParents<UIPanel>(l.gameObject);
 		Vector3 at = uiRoot.transform.InverseTransformPoint(l.transform.position);
 		float h = uiRoot.GetComponent<UIRoot>().activeHeight / 2f, w = h * Screen.width / Screen.height;
-		return l.enabled && l.alpha > 0 && l.text != "" && (p == null || p.alpha > 0) && Math.Abs(at.x) <= w && Math.Abs(at.y) <= h;
+		return l.enabled && l.alpha > 0 && l.text != "" && (p == null || p.alpha > 0) && Math.Abs(at.x) < w + l.width / 2f && Math.Abs(at.y) < h + l.height / 2f;
 	}
 
 	GameObject make(string name, Component parent, float x = 0, float y = 0, float z = 0) {
