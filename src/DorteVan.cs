@@ -334,6 +334,7 @@ public class DorteVan : MonoBehaviour
                 // load my score!:
                 if (string.Equals(userId, lastUID))
                 {
+                    playerScore = getScoreFromEntry(entry);
                     facebook_GotPlayerScore(getScoreFromEntry(entry));
                 }
 
