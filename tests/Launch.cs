@@ -50,4 +50,17 @@ static class Launch {
 	public static int BallCup(Scene scene) {
 		return scene.CupsFromLeft().IndexOf(Gobelet.hasBall) + 1;
 	}
+
+	// What the stand-ins print while the action runs.
+	public static string Printed(Action action) {
+		var printed = new StringWriter();
+		var stdout = Console.Out;
+		Console.SetOut(printed);
+		try {
+			action();
+		} finally {
+			Console.SetOut(stdout);
+		}
+		return printed.ToString();
+	}
 }

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -176,22 +175,17 @@ public class MenuTests {
 	[Fact]
 	public void LinksOpenShareAndAreTracked() {
 		var scene = home();
-		var printed = new StringWriter();
-		var stdout = Console.Out;
-		Console.SetOut(printed);
-		try {
+		string printed = Launch.Printed(() => {
 			foreach (var link in new[] { "OnMoreGames", "OnOtherGames", "OnClickNews", "OnClickNewsLetter", "OnClickPrivacyPolicy", "OnClickFacebook", "OnClickShare", "OnClickRemoveAds", "OnClickRestorePurchase" })
 				scene.Run("GameFlow." + link);
-		} finally {
-			Console.SetOut(stdout);
-		}
+		});
 		var plugin = PluginScript.Instance;
 		Assert.Equal(new[] { "/home", "/moreGames", "/otherGames", "/News", "/NewsLetter", "/privacyPolicy", "/Facebook", "/Share", "/RemoveAds", "/RestorePurchase" }, plugin.tracked);
 		Assert.Equal(new[] { "more games", "other games", "news", "facebook page YOUR_FACEBOOK_PAGE_ID" }, plugin.shown);
 		Assert.Equal("I'm playing Find the Ball, find the ball under the cups! " + plugin.googlshare, plugin.shared.Single());
 		Assert.Contains("com.renrivan.game.Bonneteau.moreGames", plugin.achievements);
-		Assert.Contains("[app] open http://m.gamestudio.example/redir.aspx?quid=nl&os=Android&source=cups", printed.ToString());
-		Assert.Contains("[app] open http://www.gamestudio.example/privacypolicy/", printed.ToString());
+		Assert.Contains("[app] open http://m.gamestudio.example/redir.aspx?quid=nl&os=Android&source=cups", printed);
+		Assert.Contains("[app] open http://www.gamestudio.example/privacypolicy/", printed);
 		Assert.Empty(plugin.ads);
 	}
 

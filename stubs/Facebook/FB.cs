@@ -1,5 +1,6 @@
 // Stand-in for the Facebook SDK (a sign-in and social service, not rebuilt): FB answers from a small
 // in-memory graph read from graph.json beside the program at Init; what a run posts is kept for that run.
+// Answers arrive in a later frame, as over the network.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,6 +50,22 @@ namespace Facebook.Unity
 		static readonly HashSet<string> granted = new HashSet<string>();
 		public static readonly Dictionary<string, byte[]> photos = new Dictionary<string, byte[]>();
 		static int lastId;
+		static readonly Queue<Action> answers = new Queue<Action>();
+		static Courier courier;
+
+		class Courier : MonoBehaviour
+		{
+			void Update()
+			{
+				for (int n = answers.Count; n > 0; n--) answers.Dequeue()();
+			}
+		}
+
+		static void Later(Action answer)
+		{
+			answers.Enqueue(answer);
+			if (courier == null) courier = new GameObject("Facebook service").AddComponent<Courier>();
+		}
 
 		public static bool IsLoggedIn { get; private set; }
 
@@ -60,6 +77,7 @@ namespace Facebook.Unity
 			IsLoggedIn = false;
 			granted.Clear();
 			photos.Clear();
+			answers.Clear();
 			onInitComplete();
 		}
 
@@ -74,7 +92,8 @@ namespace Facebook.Unity
 				foreach (var n in p.Split(','))
 					granted.Add(n.Trim());
 			Console.WriteLine("[facebook] logged in as " + me["first_name"] + ", granted " + string.Join(",", granted));
-			callback(new Result(new Dictionary<string, object> { { "user_id", me["id"] }, { "granted_permissions", granted.ToList() } }));
+			var r = new Result(new Dictionary<string, object> { { "user_id", me["id"] }, { "granted_permissions", granted.ToList() } });
+			Later(() => callback(r));
 		}
 
 		public static void LogOut()
@@ -98,7 +117,8 @@ namespace Facebook.Unity
 		{
 			string path = query.TrimStart('/');
 			Result r;
-			if (!IsLoggedIn) {
+			// The player's own data needs the login; the app's scores and the pictures do not.
+			if (!IsLoggedIn && (path.StartsWith("me") || method != HttpMethod.GET)) {
 				r = new Result(null) { Error = "not logged in" };
 			} else if (path.Contains("/picture?")) {
 				r = new Result(null, new Texture2D(Number(path, "width"), Number(path, "height")));
@@ -108,7 +128,7 @@ namespace Facebook.Unity
 				var list = friends.Select(f => (object)new Dictionary<string, object> { { "first_name", ((string)f["name"]).Split(' ')[0] }, { "id", f["id"] } });
 				r = new Result(new Dictionary<string, object> { { "id", me["id"] }, { "first_name", me["first_name"] }, { "friends", Data(list) } });
 			} else if (path.StartsWith("app/scores")) {
-				var everyone = friends.Concat(new[] { me }).Where(u => u.ContainsKey("score")).OrderByDescending(u => (long)u["score"]);
+				var everyone = friends.Concat(new[] { me }).Where(u => u.ContainsKey("score"));
 				r = new Result(Data(everyone.Select(u => (object)new Dictionary<string, object> {
 					{ "score", u["score"] }, { "user", new Dictionary<string, object> { { "id", u["id"] }, { "name", u["name"] } } } })));
 			} else if (method == HttpMethod.POST && path == "me/scores") {
@@ -122,20 +142,22 @@ namespace Facebook.Unity
 				r = new Result(null) { Error = "unknown request " + query };
 			}
 			Console.WriteLine("[facebook] " + method + " " + query + (r.Error == null ? "" : " -> " + r.Error));
-			if (callback != null) callback(r);
+			if (callback != null) Later(() => callback(r));
 		}
 
 		public static void FeedShare(string toId, Uri link, string linkName, string linkCaption, string linkDescription, Uri picture, string mediaSource, FacebookDelegate<IShareResult> callback = null)
 		{
 			Console.WriteLine("[facebook] feed \"" + linkName + "\" \"" + linkCaption + "\" " + link + (picture == null ? "" : " picture " + picture));
-			if (callback != null) callback(new Result(new Dictionary<string, object> { { "id", NewId("post") } }));
+			var r = new Result(new Dictionary<string, object> { { "id", NewId("post") } });
+			if (callback != null) Later(() => callback(r));
 		}
 
 		public static void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds, int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
 		{
 			var recipients = to == null ? new List<string>() : to.ToList();
 			Console.WriteLine("[facebook] request \"" + title + "\" \"" + message + "\" to " + string.Join(",", recipients) + (data == null ? "" : " " + data));
-			callback(new Result(new Dictionary<string, object> { { "request", NewId("request") }, { "to", recipients } }));
+			var r = new Result(new Dictionary<string, object> { { "request", NewId("request") }, { "to", recipients } });
+			Later(() => callback(r));
 		}
 
 		static Dictionary<string, object> Data(IEnumerable<object> items) { return new Dictionary<string, object> { { "data", items.ToList() } }; }
