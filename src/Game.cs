@@ -382,6 +382,7 @@ public class Game : MonoBehaviour {
 			index = ballModels.Length - 1;
 		if(index == lastIndex)
 		{
+			gobelets[0].ball.down = true;
 			yield break;
 		}
 		// Cleared so that an interrupted switch is not treated as already done on the next call.
