@@ -23,7 +23,6 @@ namespace UnityEngine
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float f) { return new Vector3(a.x * f, a.y * f, a.z * f); }
 		public static Vector3 operator *(float f, Vector3 a) { return a * f; }
 		public static Vector3 operator /(Vector3 a, float f) { return new Vector3(a.x / f, a.y / f, a.z / f); }
@@ -32,7 +31,6 @@ namespace UnityEngine
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2; }
-		public override string ToString() { return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z); }
 	}
 
 	public struct Vector2
@@ -41,7 +39,6 @@ namespace UnityEngine
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 one { get { return new Vector2(1, 1); } }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-		public override string ToString() { return string.Format("({0:F2}, {1:F2})", x, y); }
 	}
 
 	public struct Quaternion
@@ -110,7 +107,6 @@ namespace UnityEngine
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
-		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 	}
 
 	public struct Color32
@@ -130,7 +126,6 @@ namespace UnityEngine
 		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Rect && this == (Rect)o; }
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ width.GetHashCode() ^ height.GetHashCode(); }
-		public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
 	}
 
 	public static class Mathf
