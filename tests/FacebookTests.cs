@@ -30,7 +30,7 @@ public class FacebookTests {
 	}
 
 	static void nextRound(Scene scene, bool win) {
-		scene.Tap(win ? Launch.BallCup(scene) : Launch.BallCup(scene) % scene.game.nAlive + 1);
+		Launch.Pick(scene, win);
 		scene.Run("wait 4");
 		if (scene.flow.currentstate != GameFlow.Screen.Ingame) return;
 		scene.Run("Game.onNext");

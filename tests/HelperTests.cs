@@ -80,9 +80,7 @@ public class HelperTests {
 
 	[Fact]
 	public void AdPlacesAndTheGameOverTitleFitTheScreen() {
-		string prefs = Launch.NewPrefs();
-		File.WriteAllText(prefs, "{\"currentlvl\":3,\"currentlifes\":1}");
-		var scene = Launch.Start(prefs);
+		var scene = Launch.Start(Launch.Prefs("{\"currentlvl\":3,\"currentlifes\":1}"));
 		scene.Run("wait 1");
 		scene.Run("GameFlow.onContinue");
 		Launch.Shuffled(scene);
@@ -90,7 +88,7 @@ public class HelperTests {
 		Assert.Equal(110, banner.height);
 		Assert.Equal(1280, banner.width);
 
-		scene.Tap(Launch.BallCup(scene) % scene.game.nAlive + 1);
+		Launch.Pick(scene, false);
 		scene.Run("wait 6");
 		var square = scene.All<AdSize>()[1].GetComponent<UISprite>();
 		Assert.Equal(600, square.height);

@@ -15,6 +15,17 @@ static class Launch {
 		return Path.Combine(Directory.CreateTempSubdirectory("cups").FullName, "prefs.json");
 	}
 
+	public static string Prefs(string json) {
+		string path = NewPrefs();
+		File.WriteAllText(path, json);
+		return path;
+	}
+
+	// A tap on the cup holding the ball, or on the next one.
+	public static void Pick(Scene scene, bool right) {
+		scene.Tap(right ? BallCup(scene) : BallCup(scene) % scene.game.nAlive + 1);
+	}
+
 	public static Scene Start(string prefs = null, bool screenshot = false) {
 		Host.Reset();
 		PlayerPrefs.path = prefs ?? NewPrefs();

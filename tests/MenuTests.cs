@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -8,12 +7,6 @@ public class MenuTests {
 		var scene = Launch.Start(prefs);
 		scene.Run("wait 1");
 		return scene;
-	}
-
-	static string prefsWith(string json) {
-		string path = Launch.NewPrefs();
-		File.WriteAllText(path, json);
-		return path;
 	}
 
 	// Whether a sound on the tap channel starts.
@@ -53,7 +46,7 @@ public class MenuTests {
 
 	[Fact]
 	public void TheRatingPromptShowsEveryTenthLaunchUntilNever() {
-		string prefs = prefsWith("{\"nask4rate\":8}");
+		string prefs = Launch.Prefs("{\"nask4rate\":8}");
 		var scene = home(prefs);
 		Assert.Equal(GameFlow.Screen.Home, scene.flow.currentstate);
 
@@ -116,7 +109,7 @@ public class MenuTests {
 
 	[Fact]
 	public void AWinSubmitsTheWinCountAndUnlocksItsThresholdAndStreak() {
-		var scene = Launch.Start(prefsWith("{\"currentlvl\":2,\"currentlifes\":3,\"lastLost\":0,\"GlobalCountGame\":4}"));
+		var scene = Launch.Start(Launch.Prefs("{\"currentlvl\":2,\"currentlifes\":3,\"lastLost\":0,\"GlobalCountGame\":4}"));
 		scene.Run("wait 1");
 		scene.Run("GameFlow.onContinue");
 		Launch.Shuffled(scene);
@@ -129,13 +122,13 @@ public class MenuTests {
 
 	[Fact]
 	public void TheBannerShowsInGameAndTheSquareOnGameOver() {
-		var scene = Launch.Start(prefsWith("{\"currentlvl\":3,\"currentlifes\":1}"));
+		var scene = Launch.Start(Launch.Prefs("{\"currentlvl\":3,\"currentlifes\":1}"));
 		scene.Run("wait 1");
 		Assert.Empty(PluginScript.Instance.ads);
 		scene.Run("GameFlow.onContinue");
 		Launch.Shuffled(scene);
 		Assert.Equal(new[] { 0 }, PluginScript.Instance.ads);
-		scene.Tap(Launch.BallCup(scene) % scene.game.nAlive + 1);
+		Launch.Pick(scene, false);
 		scene.Run("wait 6");
 		Assert.Equal(GameFlow.Screen.GameOver, scene.flow.currentstate);
 		Assert.Equal(new[] { 1 }, PluginScript.Instance.ads);
@@ -162,7 +155,7 @@ public class MenuTests {
 
 	[Fact]
 	public void WithNoadsSavedTheAdsStayHidden() {
-		var scene = Launch.Start(prefsWith("{\"Noads\":1}"));
+		var scene = Launch.Start(Launch.Prefs("{\"Noads\":1}"));
 		scene.Run("wait 1");
 		scene.Run("GameFlow.OnPlay");
 		scene.Run("wait 1");

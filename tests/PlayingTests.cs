@@ -1,14 +1,11 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class PlayingTests {
 	static string prefsWith(int lvl, int lives, int record = 0) {
-		string path = Launch.NewPrefs();
-		File.WriteAllText(path, "{\"currentlvl\":" + lvl + ",\"currentlifes\":" + lives + ",\"lastLost\":0,\"record\":" + record + ",\"DontSignInAuto\":1}");
-		return path;
+		return Launch.Prefs("{\"currentlvl\":" + lvl + ",\"currentlifes\":" + lives + ",\"lastLost\":0,\"record\":" + record + ",\"DontSignInAuto\":1}");
 	}
 
 	// A saved game continued from the Continue screen, to the end of its first shuffle.
@@ -21,12 +18,12 @@ public class PlayingTests {
 	}
 
 	static void win(Scene scene) {
-		scene.Tap(Launch.BallCup(scene));
+		Launch.Pick(scene, true);
 		scene.Run("wait 2");
 	}
 
 	static void lose(Scene scene) {
-		scene.Tap(Launch.BallCup(scene) % scene.game.nAlive + 1);
+		Launch.Pick(scene, false);
 		scene.Run("wait 4");
 	}
 
@@ -75,7 +72,7 @@ public class PlayingTests {
 		var view = scene.Get<lookatcontext>().transform;
 		Vector3 still = view.localPosition;
 		bool shook = false;
-		scene.Tap(Launch.BallCup(scene) % 3 + 1);
+		Launch.Pick(scene, false);
 		for (int i = 0; i < 120; i++) {
 			Host.Frame();
 			shook |= view.localPosition != still;
