@@ -51,6 +51,8 @@ public class PlayingTests {
 		Assert.Equal(GameFlow.Screen.Ingame, scene.flow.currentstate);
 		Assert.Equal("Level: 1", hud.currentScore.text);
 		Assert.Equal(new[] { "green", "green", "green" }, lives(hud));
+		// Three shuffles at level 1, each 10% quicker than the last.
+		Assert.Equal(0.32f / 3 * 0.9f * 0.9f * 0.9f, scene.game.timeBetween, 5);
 
 		scene.Tap(Launch.BallCup(scene));
 		scene.Run("wait 1");
