@@ -111,17 +111,14 @@ namespace UnityEngine
 			hit = new RaycastHit();
 			bool found = false;
 			Vector3 d = direction.normalized;
-			foreach (var go in Host.Objects())
-				if (go.activeInHierarchy && (layerMask & 1 << go.layer) != 0)
-					foreach (var c in go.components) {
-						var col = c as Collider;
-						float dist;
-						if (col != null && col.enabled && col.Hit(origin, d, out dist) && dist <= maxDistance) {
-							found = true;
-							maxDistance = dist;
-							hit = new RaycastHit { point = origin + d * dist, distance = dist, collider = col };
-						}
-					}
+			foreach (Collider col in Object.FindObjectsOfType(typeof(Collider))) {
+				float dist;
+				if (col.enabled && (layerMask & 1 << col.gameObject.layer) != 0 && col.Hit(origin, d, out dist) && dist <= maxDistance) {
+					found = true;
+					maxDistance = dist;
+					hit = new RaycastHit { point = origin + d * dist, distance = dist, collider = col };
+				}
+			}
 			return found;
 		}
 	}
