@@ -80,10 +80,7 @@ public class HelperTests {
 
 	[Fact]
 	public void AdPlacesAndTheGameOverTitleFitTheScreen() {
-		var scene = Launch.Start(Launch.Prefs("{\"currentlvl\":3,\"currentlifes\":1}"));
-		scene.Run("wait 1");
-		scene.Run("GameFlow.onContinue");
-		Launch.Shuffled(scene);
+		var scene = Launch.Continued(Launch.Prefs("{\"currentlvl\":3,\"currentlifes\":1}"));
 		var banner = scene.All<AdSize>()[0].GetComponent<UISprite>();
 		Assert.Equal(110, banner.height);
 		Assert.Equal(1280, banner.width);

@@ -54,6 +54,15 @@ static class Launch {
 		return scene;
 	}
 
+	// A saved game continued from the Continue screen, to the end of its first shuffle.
+	public static Scene Continued(string prefs) {
+		var scene = Start(prefs);
+		scene.Run("wait 1");
+		scene.Run("GameFlow.onContinue");
+		Shuffled(scene);
+		return scene;
+	}
+
 	public static void Shuffled(Scene scene) {
 		Until(() => scene.game.started && !scene.game.locked && Gobelet.hasBall != null);
 	}

@@ -109,10 +109,7 @@ public class MenuTests {
 
 	[Fact]
 	public void AWinSubmitsTheWinCountAndUnlocksItsThresholdAndStreak() {
-		var scene = Launch.Start(Launch.Prefs("{\"currentlvl\":2,\"currentlifes\":3,\"lastLost\":0,\"GlobalCountGame\":4}"));
-		scene.Run("wait 1");
-		scene.Run("GameFlow.onContinue");
-		Launch.Shuffled(scene);
+		var scene = Launch.Continued(Launch.Prefs("{\"currentlvl\":2,\"currentlifes\":3,\"lastLost\":0,\"GlobalCountGame\":4}"));
 		scene.Tap(Launch.BallCup(scene));
 		scene.Run("wait 1");
 		var plugin = PluginScript.Instance;

@@ -8,15 +8,6 @@ public class PlayingTests {
 		return Launch.Prefs("{\"currentlvl\":" + lvl + ",\"currentlifes\":" + lives + ",\"lastLost\":0,\"record\":" + record + ",\"DontSignInAuto\":1}");
 	}
 
-	// A saved game continued from the Continue screen, to the end of its first shuffle.
-	static Scene continued(string prefs) {
-		var scene = Launch.Start(prefs);
-		scene.Run("wait 1");
-		scene.Run("GameFlow.onContinue");
-		Launch.Shuffled(scene);
-		return scene;
-	}
-
 	static void win(Scene scene) {
 		Launch.Pick(scene, true);
 		scene.Run("wait 2");
@@ -140,7 +131,7 @@ public class PlayingTests {
 
 	[Fact]
 	public void EveryTenLevelsTheBallChangesAndItsNameShows() {
-		var scene = continued(prefsWith(9, 3));
+		var scene = Launch.Continued(prefsWith(9, 3));
 		var hud = scene.flow.ingameHud;
 		win(scene);
 		scene.Run("Game.onNext");
@@ -179,10 +170,7 @@ public class PlayingTests {
 
 	[Fact]
 	public void TheGameOverScreenGoesBackHome() {
-		var scene = Launch.Start(prefsWith(3, 1));
-		scene.Run("wait 1");
-		scene.Run("GameFlow.onContinue");
-		Launch.Shuffled(scene);
+		var scene = Launch.Continued(prefsWith(3, 1));
 		lose(scene);
 		scene.Run("wait 2");
 		Assert.Equal(GameFlow.Screen.GameOver, scene.flow.currentstate);
@@ -240,7 +228,7 @@ public class PlayingTests {
 
 	[Fact]
 	public void AStoredLifeCountOutsideOneToThreeRestartsWithThree() {
-		var scene = continued(prefsWith(4, 0));
+		var scene = Launch.Continued(prefsWith(4, 0));
 		Assert.Equal(3, scene.flow.ingameHud.lifes_i);
 		Assert.Equal("Level: 5", scene.flow.ingameHud.currentScore.text);
 	}
