@@ -220,7 +220,7 @@ public class IngameHud : MonoBehaviour {
 		if (i != 0) save();
 
 
-		if (currentLvl > record) {
+		if (currentLvl-1 > record) {
 			 record = currentLvl-1;
 			// battu is reset only in loadgame, so the banner shows at most once per game.
 			if (!battu)

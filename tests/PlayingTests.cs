@@ -147,8 +147,19 @@ public class PlayingTests {
 	}
 
 	[Fact]
-	public void TheThirdWrongPickEndsTheGameAndRetryStartsAgain() {
-		var scene = Launch.Play();
+	public void TheThirdWrongPickEndsTheGameRetryStartsAgainAndBackGoesHome() {
+		var scene = Launch.Continued(prefsWith(3, 1));
+		lose(scene);
+		scene.Run("wait 2");
+		Assert.Equal(GameFlow.Screen.GameOver, scene.flow.currentstate);
+		Assert.Equal(0, PlayerPrefs.GetInt("currentlvl"));
+
+		scene.Run("GameFlow.onRetry");
+		scene.Run("wait 1");
+		Assert.Equal(GameFlow.Screen.Ingame, scene.flow.currentstate);
+		Assert.Equal("Level: 1", scene.flow.ingameHud.currentScore.text);
+		Assert.Equal(new[] { "green", "green", "green" }, lives(scene.flow.ingameHud));
+		Launch.Shuffled(scene);
 		lose(scene);
 		for (int i = 0; i < 2; i++) {
 			scene.Run("Game.onNext");
@@ -158,25 +169,11 @@ public class PlayingTests {
 		scene.Run("wait 2");
 		Assert.Equal(GameFlow.Screen.GameOver, scene.flow.currentstate);
 		Assert.Equal("0", scene.flow.panelGameOver.GetComponent<GameOverHud>().lvl.text);
-		Assert.Equal(0, PlayerPrefs.GetInt("currentlvl"));
 
-		scene.Run("GameFlow.onRetry");
-		scene.Run("wait 1");
-		Assert.Equal(GameFlow.Screen.Ingame, scene.flow.currentstate);
-		Assert.Equal("Level: 1", scene.flow.ingameHud.currentScore.text);
-		Assert.Equal(new[] { "green", "green", "green" }, lives(scene.flow.ingameHud));
-		Assert.Empty(Host.errors);
-	}
-
-	[Fact]
-	public void TheGameOverScreenGoesBackHome() {
-		var scene = Launch.Continued(prefsWith(3, 1));
-		lose(scene);
-		scene.Run("wait 2");
-		Assert.Equal(GameFlow.Screen.GameOver, scene.flow.currentstate);
 		scene.Run("key Escape");
 		scene.Run("wait 1");
 		Assert.Equal(GameFlow.Screen.Home, scene.flow.currentstate);
+		Assert.Empty(Host.errors);
 	}
 
 	static List<string> bannersWhileWinning(Scene scene, int wins) {
@@ -214,15 +211,19 @@ public class PlayingTests {
 		Assert.Equal(new[] { "red", "green", "green" }, lives(hud));
 		Assert.Equal("Record 2", hud.title.text);
 		Assert.True(hud.title.enabled);
-		Launch.Shuffled(scene);
-		Assert.Equal(new[] { "Record beaten: 3" }, bannersWhileWinning(scene, 2));
-		Assert.Equal(3, PlayerPrefs.GetInt("record"));
 
+		// A new game ties the best of two levels without a banner, then beats it.
 		scene = Launch.Start(prefs);
 		scene.Run("wait 1");
 		scene.Run("GameFlow.onNotContinue");
 		scene.Run("wait 1");
 		Assert.Equal(GameFlow.Screen.Home, scene.flow.currentstate);
+		scene.Run("GameFlow.OnPlay");
+		scene.Run("wait 1");
+		scene.Run("facebookUI.onNo");
+		Launch.Shuffled(scene);
+		Assert.Equal(new[] { "Record 2", "Record beaten: 3" }, bannersWhileWinning(scene, 3));
+		Assert.Equal(2, PlayerPrefs.GetInt("record"));
 		Assert.Empty(Host.errors);
 	}
 
