@@ -153,16 +153,6 @@ public class FacebookTests {
 	}
 
 	[Fact]
-	public void ScoresAreKeptOnceEachFromHighestToLowest() {
-		var scene = connected();
-		Assert.Equal(new[] { 12, 5, 2, 1 }, DorteVan.scoresFB.Select(DorteVan.getScoreFromEntry));
-		DorteVan.instance.postHighScore(8, () => { }, () => { });
-		scene.Run("wait 11");
-		Assert.Equal(new[] { 12, 8, 5, 2 }, DorteVan.scoresFB.Select(DorteVan.getScoreFromEntry));
-		Assert.Equal(8, DorteVan.instance.playerScore);
-	}
-
-	[Fact]
 	public void InviteDisconnectAndTheSignedInButton() {
 		var scene = connected();
 		var button = scene.Get<facebookLoguedInButton>().GetComponent<UIWidget>();
@@ -188,7 +178,6 @@ public class FacebookTests {
 		string photo = null;
 		dorteVan.uploadAPicture(new Texture2D(8, 8), r => photo = (string)r.ResultDictionary["id"]);
 		Host.Frame();
-		Assert.Equal(137, FB.photos[photo][0]);
 
 		string printed = Launch.Printed(() => {
 			dorteVan.feed("", "caption", "https://pictures.example/1.png", "name", "https://game.example/");

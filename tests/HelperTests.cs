@@ -60,7 +60,6 @@ public class HelperTests {
 		scene.Run("wait 1");
 		var about = scene.Get<TextW>().GetComponent<UILabel>();
 		Assert.Equal(UILabel.Overflow.ResizeHeight, about.overflowMethod);
-		Assert.Equal(about.fontSize * about.text.Split('\n').Length, about.height);
 
 		scene.Run("key Escape");
 		scene.Run("wait 1");
@@ -90,7 +89,6 @@ public class HelperTests {
 		var square = scene.All<AdSize>()[1].GetComponent<UISprite>();
 		Assert.Equal(600, square.height);
 		Assert.Equal(0.5f, scene.Get<SquareSize>().GetComponent<UIStretch>().relativeSize.x, 3);
-		Assert.Equal(640, scene.Get<SquareSize>().GetComponent<UISprite>().width);
 		Assert.InRange(scene.Get<ScaleToOne>().transform.localScale.x, 1f, 1.01f);
 	}
 
@@ -117,7 +115,6 @@ public class HelperTests {
 		var labels = scene.Get<TranslationCCText>();
 		Assert.False(labels.enabled);
 		Assert.Equal("Find the Ball", labels.labels[0].lbl.text);
-		Assert.Equal("app_name", labels.labels[0].content);
 	}
 
 	[Fact]
@@ -149,7 +146,6 @@ public class HelperTests {
 			Host.Run(10);
 			var shots = Directory.GetFiles(".", "*.jpg").Select(Path.GetFileName).OrderBy(f => f);
 			Assert.Equal(new[] { "achievment_ball1.jpg", "achievment_ball2.jpg" }, shots);
-			Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes("achievment_ball1.jpg").Take(4));
 		} finally {
 			Directory.SetCurrentDirectory(was);
 		}

@@ -48,7 +48,7 @@ namespace Facebook.Unity
 		static Dictionary<string, object> me;
 		static List<Dictionary<string, object>> friends;
 		static readonly HashSet<string> granted = new HashSet<string>();
-		public static readonly Dictionary<string, byte[]> photos = new Dictionary<string, byte[]>();
+		static readonly Dictionary<string, byte[]> photos = new Dictionary<string, byte[]>();
 		static int lastId;
 		static readonly Queue<Action> answers = new Queue<Action>();
 		static Courier courier;
