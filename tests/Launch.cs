@@ -43,15 +43,20 @@ static class Launch {
 		}
 	}
 
-	// From Home through Play and "no" to Facebook, to the end of the first shuffle.
+	// A launch, then a new game from Home.
 	public static Scene Play(string prefs = null) {
 		var scene = Start(prefs);
 		scene.Run("wait 1");
+		NewGame(scene);
+		return scene;
+	}
+
+	// From Home through Play and "no" to Facebook, to the end of the first shuffle.
+	public static void NewGame(Scene scene) {
 		scene.Run("GameFlow.OnPlay");
 		scene.Run("wait 1");
 		scene.Run("facebookUI.onNo");
 		Shuffled(scene);
-		return scene;
 	}
 
 	// A saved game continued from the Continue screen, to the end of its first shuffle.

@@ -152,12 +152,7 @@ public class MenuTests {
 
 	[Fact]
 	public void WithNoadsSavedTheAdsStayHidden() {
-		var scene = Launch.Start(Launch.Prefs("{\"Noads\":1}"));
-		scene.Run("wait 1");
-		scene.Run("GameFlow.OnPlay");
-		scene.Run("wait 1");
-		scene.Run("facebookUI.onNo");
-		scene.Run("wait 2");
+		var scene = Launch.Play(Launch.Prefs("{\"Noads\":1}"));
 		Assert.Equal(GameFlow.Screen.Ingame, scene.flow.currentstate);
 		Assert.Empty(PluginScript.Instance.ads);
 	}

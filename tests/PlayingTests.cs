@@ -218,10 +218,7 @@ public class PlayingTests {
 		scene.Run("GameFlow.onNotContinue");
 		scene.Run("wait 1");
 		Assert.Equal(GameFlow.Screen.Home, scene.flow.currentstate);
-		scene.Run("GameFlow.OnPlay");
-		scene.Run("wait 1");
-		scene.Run("facebookUI.onNo");
-		Launch.Shuffled(scene);
+		Launch.NewGame(scene);
 		Assert.Equal(new[] { "Record 2", "Record beaten: 3" }, bannersWhileWinning(scene, 3));
 		Assert.Equal(2, PlayerPrefs.GetInt("record"));
 		Assert.Empty(Host.errors);
