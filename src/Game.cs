@@ -342,12 +342,13 @@ public class Game : MonoBehaviour {
 	}
 
 	AudioSource audio_;
+	Action<bool> onMusic;
 	public new AudioSource audio {
 		get {
 			if (audio_ == null) {
 				audio_ = GetComponent<AudioSource> ();
-				// Subscribes once, on first access, to the music setting.
-				SettingsManager.settingsMusic.onChange += (b) => {
+				// Subscribes once, on first access, to the music setting, until OnDestroy.
+				SettingsManager.settingsMusic.onChange += onMusic = (b) => {
 					audio_.enabled = b;
 					if (b)
 						audio_.Play ();
@@ -358,6 +359,10 @@ public class Game : MonoBehaviour {
 
 			return audio_;
 		}
+	}
+
+	void OnDestroy() {
+		SettingsManager.settingsMusic.onChange -= onMusic;
 	}
 
 	bool hasBall = false;

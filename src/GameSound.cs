@@ -25,6 +25,7 @@ public class GameSound:MonoBehaviour{
   public AudioClip sfx_ontap;
 
   List<AudioSource> srcs;
+  System.Action<bool> onSound;
 
   public int nchans;
   public List<float> untils;
@@ -40,7 +41,7 @@ public class GameSound:MonoBehaviour{
       srcs.Add(gameObject.AddComponent<AudioSource>());
       untils.Add(0);
     }
-    SettingsManager.settingsSound.onChange += delegate(bool b) {
+    SettingsManager.settingsSound.onChange += onSound = delegate(bool b) {
       for (var i=0; i<nchans; i++) {
         srcs[i].enabled = b;
       }
@@ -52,6 +53,10 @@ public class GameSound:MonoBehaviour{
         srcs[i].enabled = false;
       }
     }
+  }
+
+  void OnDestroy() {
+    SettingsManager.settingsSound.onChange -= onSound;
   }
 
   /// <summary>

@@ -85,6 +85,7 @@ public class SettingsManager : MonoBehaviour {
 	}
 
 	public List<UISprite> cocheMusics, cocheSounds;
+	System.Action<bool> onSound, onMusic;
 
 
 	
@@ -101,14 +102,14 @@ public class SettingsManager : MonoBehaviour {
 			sprite.enabled = settingsMusic.val;
 		}
 
-		// Subscribers are added on each Start and never removed. The events are static, so a
-		// reloaded scene adds handlers that still point at the old sprite lists.
-		settingsSound.onChange += (b) => {
+		// Subscribers are added on each Start and removed in OnDestroy: the events are static and
+		// outlive the scene.
+		settingsSound.onChange += onSound = (b) => {
 			foreach(UISprite sprite in cocheSounds){
 				sprite.enabled = b;
 			}
 		};
-		settingsMusic.onChange += (b) => {
+		settingsMusic.onChange += onMusic = (b) => {
 			foreach(UISprite sprite in cocheMusics){
 				sprite.enabled = b;
 			}
@@ -118,7 +119,10 @@ public class SettingsManager : MonoBehaviour {
 
 	}
 
-	
+	void OnDestroy(){
+		settingsSound.onChange -= onSound;
+		settingsMusic.onChange -= onMusic;
+	}
 
 
 

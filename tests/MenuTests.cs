@@ -39,6 +39,7 @@ public class MenuTests {
 		scene.Run("SettingsManager.onClickMusic");
 		scene.Run("SettingsManager.onClickSound");
 		Assert.True(settings.cocheSounds[0].enabled);
+		Assert.Equal(1, PlayerPrefs.GetInt("Sound"));
 		Assert.True(scene.game.GetComponent<AudioSource>().enabled);
 		Assert.True(tapSounds());
 		Assert.Empty(Host.errors);

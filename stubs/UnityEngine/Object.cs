@@ -95,6 +95,11 @@ namespace UnityEngine
 		}
 	}
 
+	public class MissingReferenceException : Exception
+	{
+		public MissingReferenceException(string message) : base(message) { }
+	}
+
 	public class Behaviour : Component
 	{
 		bool enabled_ = true;
@@ -103,6 +108,7 @@ namespace UnityEngine
 		public bool enabled {
 			get { return enabled_; }
 			set {
+				if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
 				if (enabled_ == value) return;
 				enabled_ = value;
 				if (!destroyed && awoken && go.activeInHierarchy) {
