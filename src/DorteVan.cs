@@ -220,10 +220,18 @@ public class DorteVan : MonoBehaviour
 
         FB.API(Util.GetPictureURL("me", 128, 128), HttpMethod.GET, MyPictureCallback);
         // with friends
-        FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", HttpMethod.GET, result =>
+        FacebookDelegate<IGraphResult> onProfile = null;
+        onProfile = result =>
         {
 
             Debug.Log("loguedin ++");
+            // A failed request has no profile: it is asked again, as APICallback does.
+            if (result.Error != null)
+            {
+                Debug.Log(result.Error);
+                FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", HttpMethod.GET, onProfile);
+                return;
+            }
             string uid = (string)(result.ResultDictionary)["id"];
             lastUID = PlayerPrefs.GetString("FACEBOOK_uid", string.Empty);
 
@@ -262,7 +270,8 @@ public class DorteVan : MonoBehaviour
             }
 
             APICallback(result);
-        });
+        };
+        FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", HttpMethod.GET, onProfile);
 
         // start UNCONDITIONAL ASK FOR SCORES
         StartCoroutine(askForScores());

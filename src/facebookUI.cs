@@ -122,7 +122,10 @@ public class facebookUI : MonoBehaviour {
 
 				}
 
-			},close);
+			},()=>{
+				enpause = false;
+				close.Invoke();
+			});
 
 		};
 	}

@@ -6,13 +6,15 @@ using Xunit;
 
 public class FacebookTests {
 	// Play, then yes to "play with your friends": the friends' list shows.
-	static Scene connected() {
+	// Requests containing dropped fail, as on a lost network.
+	static Scene connected(string dropped = null) {
 		DorteVan.friendImages.Clear();
 		DorteVan.scoresFB.Clear();
 		var scene = Launch.Start();
 		scene.Run("wait 1");
 		scene.Run("GameFlow.OnPlay");
 		scene.Run("wait 1");
+		FB.unreachable = dropped;
 		scene.Run("facebookUI.onYes");
 		scene.Run("wait 1");
 		return scene;
@@ -39,7 +41,11 @@ public class FacebookTests {
 
 	[Fact]
 	public void ConnectingShowsACardForEachFriendWithAScoreAndAsksTheScoresAgain() {
-		var scene = connected();
+		// The profile lost on the network is asked again until it comes.
+		var scene = connected("/me?fields");
+		Assert.Null(DorteVan.instance.userName);
+		FB.unreachable = null;
+		scene.Run("wait 1");
 		Assert.True(FB.IsLoggedIn);
 		var dorteVan = DorteVan.instance;
 		Assert.Equal("100001", PlayerPrefs.GetString("FACEBOOK_uid"));
@@ -116,8 +122,17 @@ public class FacebookTests {
 		var flow = scene.flow;
 		string printed;
 
-		// At the Facebook score, with no friend passed: the record is posted, then the brag.
+		// The publish permission lost on the network: the dialog closes, and answers the next time.
 		flow.ingameHud.currentLvl = 2;
+		flow.gameOver();
+		scene.Run("wait 1");
+		FB.unreachable = "publish_actions";
+		scene.Run("facebookUI.onYes");
+		scene.Run("wait 1");
+		Assert.Equal(GameFlow.Screen.GameOver, flow.currentstate);
+		FB.unreachable = null;
+
+		// At the Facebook score, with no friend passed: the record is posted, then the brag.
 		Assert.Empty(facebookBindings.instance.findFriendsBetween(1, 2));
 		flow.gameOver();
 		scene.Run("wait 1");

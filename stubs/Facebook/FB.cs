@@ -69,12 +69,19 @@ namespace Facebook.Unity
 
 		public static bool IsLoggedIn { get; private set; }
 
+		// Set by a test: a request or a login whose query or permissions contain this text fails, as
+		// over a dropped network. Init clears it.
+		public static string unreachable;
+
+		static bool Dropped(string request) { return unreachable != null && request.Contains(unreachable); }
+
 		public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null)
 		{
 			var graph = (Dictionary<string, object>)Json.Deserialize(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "graph.json")));
 			me = (Dictionary<string, object>)graph["me"];
 			friends = ((List<object>)graph["friends"]).Cast<Dictionary<string, object>>().ToList();
 			IsLoggedIn = false;
+			unreachable = null;
 			granted.Clear();
 			photos.Clear();
 			answers.Clear();
@@ -87,6 +94,10 @@ namespace Facebook.Unity
 		// Grants the names asked, a comma-separated string counting one name each.
 		static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
+			if (permissions.Any(Dropped)) {
+				Later(() => callback(new Result(null) { Error = "network unreachable" }));
+				return;
+			}
 			IsLoggedIn = true;
 			foreach (var p in permissions)
 				foreach (var n in p.Split(','))
@@ -118,7 +129,9 @@ namespace Facebook.Unity
 			string path = query.TrimStart('/');
 			Result r;
 			// The player's own data needs the login; the app's scores and the pictures do not.
-			if (!IsLoggedIn && (path.StartsWith("me") || method != HttpMethod.GET)) {
+			if (Dropped(query)) {
+				r = new Result(null) { Error = "network unreachable" };
+			} else if (!IsLoggedIn && (path.StartsWith("me") || method != HttpMethod.GET)) {
 				r = new Result(null) { Error = "not logged in" };
 			} else if (path.Contains("/picture?")) {
 				r = new Result(null, new Texture2D(Number(path, "width"), Number(path, "height")));
