@@ -46,11 +46,11 @@ public class AdsManager : MonoBehaviour{
 			refcount+= i;
 			Debug.Log("ad "+id+" ref : "+refcount);
 
-			// The plugin only hears transitions: show at 1, hide at 0; an extra hide clamps back
-			// to 0.
+			// The plugin only hears transitions: show on going up to 1, hide at 0; an extra hide
+			// clamps back to 0.
 			if(refcount==0){
 				PluginScript.Instance.hidePub(id);
-			}else if(refcount==1){
+			}else if(refcount==1 && i>0){
 				PluginScript.Instance.showPub(id);
 			}else if(refcount<0){
 				refcount=0;

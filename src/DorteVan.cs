@@ -125,6 +125,8 @@ public class DorteVan : MonoBehaviour
     public void logOut()
     {
         FB.LogOut();
+        // The score polling started by OnLoggedIn stops here; the next login starts it again.
+        StopAllCoroutines();
         facebook_WeAreLoggedOut();
         PlayerPrefs.SetString("FACEBOOK_uid", string.Empty);
         PlayerPrefs.Save();
@@ -196,6 +198,7 @@ public class DorteVan : MonoBehaviour
                         if (permissionDict[perm].Equals("user_friends"))
                         {
                             permission_user_friends = true;
+                            PlayerPrefs.SetInt("FACEBOOK_permission_user_friends", 1);
                         }
                         if (permissionDict[perm].Equals("publish_actions"))
                         {
@@ -242,7 +245,7 @@ public class DorteVan : MonoBehaviour
                 lastUID = uid;
 
                 PlayerPrefs.SetInt("FACEBOOK_permission_email", 0);
-                PlayerPrefs.SetInt("FACEBOOK_permission_email", 0);
+                PlayerPrefs.SetInt("FACEBOOK_permission_user_friends", 0);
                 PlayerPrefs.SetInt("FACEBOOK_permission_publish_actions", 0);
 
                 PlayerPrefs.SetString("FACEBOOK_uid", uid);
@@ -255,7 +258,7 @@ public class DorteVan : MonoBehaviour
             else
             {
                 permission_email = PlayerPrefs.GetInt("FACEBOOK_permission_email", 0) == 1;
-                permission_user_friends = PlayerPrefs.GetInt("FACEBOOK_permission_email", 0) == 1;
+                permission_user_friends = PlayerPrefs.GetInt("FACEBOOK_permission_user_friends", 0) == 1;
                 permission_publish_actions = PlayerPrefs.GetInt("FACEBOOK_permission_publish_actions", 0) == 1;
 
             }

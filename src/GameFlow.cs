@@ -37,6 +37,8 @@ public class GameFlow : MonoBehaviour {
 	void showAsk4Rate() {
 		GameSound.instance.ontap();
 		StopAllCoroutines();
+		// The panel that Start was fading in goes away under the prompt.
+		(lastcurrentlvl == 0 ? panelHome : panelContinue).gameObject.SetActive(false);
 		Debug.Log("SHOW ASK4RATE");
 		StartCoroutine(showPanel(panelAsk4Rate, Screen.Ask4Rate));
 	}

@@ -52,6 +52,8 @@ namespace ELLEDEX
 
 		public static bool isTablet(){
 			try{
+				// An unknown density reads 0, which gives no size: not a tablet.
+				if (Screen.dpi == 0) return false;
 				// Diagonal in inches: 1920x1200 at 320 dpi gives 6 by 3.75, about 7.1, so tablet.
 				float h = Screen.height / Screen.dpi;
 				float w = Screen.width / Screen.dpi;
