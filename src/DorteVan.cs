@@ -223,6 +223,7 @@ public class DorteVan : MonoBehaviour
 
         FB.API(Util.GetPictureURL("me", 128, 128), HttpMethod.GET, MyPictureCallback);
         // with friends
+        string profileQuery = "/me?fields=id,first_name,friends.limit(100).fields(first_name,id)";
         FacebookDelegate<IGraphResult> onProfile = null;
         onProfile = result =>
         {
@@ -232,7 +233,7 @@ public class DorteVan : MonoBehaviour
             if (result.Error != null)
             {
                 Debug.Log(result.Error);
-                FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", HttpMethod.GET, onProfile);
+                FB.API(profileQuery, HttpMethod.GET, onProfile);
                 return;
             }
             string uid = (string)(result.ResultDictionary)["id"];
@@ -274,7 +275,7 @@ public class DorteVan : MonoBehaviour
 
             APICallback(result);
         };
-        FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", HttpMethod.GET, onProfile);
+        FB.API(profileQuery, HttpMethod.GET, onProfile);
 
         // start UNCONDITIONAL ASK FOR SCORES
         StartCoroutine(askForScores());

@@ -71,7 +71,7 @@ namespace UnityEngine
 			foreach (var c in components) {
 				// OnDestroy runs on each component that woke, while it is still there.
 				var b = c as Behaviour;
-				if (b != null && b.awoken && !b.destroyed) Host.Call(b, "OnDestroy");
+				if (b != null && b.awoken) Host.Call(b, "OnDestroy");
 				c.destroyed = true;
 			}
 			foreach (var t in transform.children) t.gameObject.MarkDestroyed();

@@ -111,7 +111,7 @@ namespace UnityEngine
 				if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
 				if (enabled_ == value) return;
 				enabled_ = value;
-				if (!destroyed && awoken && go.activeInHierarchy) {
+				if (awoken && go.activeInHierarchy) {
 					if (value) Enable();
 					else Disable();
 				}
