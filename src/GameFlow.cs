@@ -328,8 +328,8 @@ public class GameFlow : MonoBehaviour {
 	}
 	
 	public void gameOver() {
-		Debug.Log ("GAMEOVER " + ingameHud.currentLvl + ", " + ingameHud.record + ", " + DorteVan.instance.playerScore);
-		if (Facebook.Unity.FB.IsLoggedIn && ingameHud.currentLvl >= DorteVan.instance.playerScore) {
+		Debug.Log ("GAMEOVER " + ingameHud.currentLvl + ", " + ingameHud.record + ", " + FacebookManager.instance.playerScore);
+		if (Facebook.Unity.FB.IsLoggedIn && ingameHud.currentLvl >= FacebookManager.instance.playerScore) {
 			fbUI.ShareBest(ingameHud.currentLvl);
 			fbUI.close = delegate() {
 				StartCoroutine(combine(hidePanel(fbpanel), showPanel(panelGameOver, Screen.GameOver)));

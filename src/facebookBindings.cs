@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class facebookBindings : MonoBehaviour {
 	public UISprite BGForFriends;
 	public void onInvite(){
-		DorteVan.instance.FaceBookInvite();
+		FacebookManager.instance.FaceBookInvite();
 	}
 	public GameObject prefab;
 	public Transform parentList;
@@ -67,7 +67,7 @@ public class facebookBindings : MonoBehaviour {
 
 	void loadPhoto(string id, Texture texture){
 		// A photo for the current user goes only to the "me" entry and never to the list entries.
-		if(id == DorteVan.lastUID && me.texture != null){
+		if(id == FacebookManager.lastUID && me.texture != null){
 			me.texture.mainTexture = texture;
 		} else {
 			foreach(facebookFriend ff in friends){
@@ -91,10 +91,10 @@ public class facebookBindings : MonoBehaviour {
 		instance_ = this;
 		friends = new List<facebookFriend>();
 
-		DorteVan.instance.facebook_ScoreListLoaded += 
+		FacebookManager.instance.facebook_ScoreListLoaded += 
 			new System.Action<List<object>>(listScoresLoaded);
 
-		DorteVan.instance.facebook_GotAnOpponentPhoto += 
+		FacebookManager.instance.facebook_GotAnOpponentPhoto += 
 			new System.Action<string, Texture>(loadPhoto);
 	}
 
@@ -127,13 +127,13 @@ public class facebookBindings : MonoBehaviour {
 				continue;
 			}
 
-			int score = DorteVan.getScoreFromEntry(dict);
+			int score = FacebookManager.getScoreFromEntry(dict);
 
 
 
 
 			// The player's own entry fills "me" and is left out of friends and the chain.
-			if( uid == DorteVan.lastUID){
+			if( uid == FacebookManager.lastUID){
 				me.name = name;
 				me.score = score;
 				me.uid = uid;
@@ -184,7 +184,7 @@ public class facebookBindings : MonoBehaviour {
 	}
 
 	public void disconnect(){
-		DorteVan.instance.logOut();
+		FacebookManager.instance.logOut();
 	}
 
 	public List<string> selected{get{

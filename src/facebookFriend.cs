@@ -13,7 +13,7 @@ public class facebookFriend : MonoBehaviour {
 	public int score_i;
 
 	public bool me{get{
-			return uid == DorteVan.lastUID;
+			return uid == FacebookManager.lastUID;
 	}}
 	public string name{
 		get{

@@ -43,7 +43,7 @@ public class facebookUI : MonoBehaviour {
 			friends.SetActive( false );
 			onYes_ = ()=>{
 				enpause = true;
-				DorteVan.instance.connect(()=>{
+				FacebookManager.instance.connect(()=>{
 					// The busy flag clears two frames later, but the friends list shows at once.
 					nextFrame(()=>{
 						enpause = false;
@@ -69,7 +69,7 @@ public class facebookUI : MonoBehaviour {
 		title.text = TextManager.translate ["Publish"];
 		text.text = TextManager.translate ["Do you want to share your score with your friends ?"];
 		onYes_ = ()=>{
-			DorteVan.instance.bragMyScore( score, ()=>{
+			FacebookManager.instance.bragMyScore( score, ()=>{
 				close.Invoke ();
 				enpause = false;
 			});
@@ -96,14 +96,14 @@ public class facebookUI : MonoBehaviour {
 			Debug.Log ("YES ! me"+facebookBindings.instance.me);
 			facebookBindings.instance.me.score = score;
 
-			Debug.Log ("YES ! DorteVan.instance=" + DorteVan.instance);
+			Debug.Log ("YES ! FacebookManager.instance=" + FacebookManager.instance);
 
-			DorteVan.instance.postHighScore( score, ()=>{
+			FacebookManager.instance.postHighScore( score, ()=>{
 
 				// If no friend was passed, brag at once; otherwise show the friends list filtered
 				// to the defeated ones.
 				if( defeated.Count == 0 ){
-					DorteVan.instance.bragMyScore ( score, () => {
+					FacebookManager.instance.bragMyScore ( score, () => {
 						enpause = false;
 						close.Invoke();
 					});
@@ -161,7 +161,7 @@ public class facebookUI : MonoBehaviour {
 	public void defyFriends(){
 		if( enpause )return;
 		// Challenges the selected friends with the stored score.
-		DorteVan.instance.defyDefeatedFriends( facebookBindings.instance.me.score_i, facebookBindings.instance.selected.ToArray(),()=>{ 
+		FacebookManager.instance.defyDefeatedFriends( facebookBindings.instance.me.score_i, facebookBindings.instance.selected.ToArray(),()=>{ 
 			close.Invoke ();
 			enpause = false;
 		});

@@ -8,8 +8,8 @@ public class FacebookTests {
 	// Play, then yes to "play with your friends": the friends' list shows.
 	// Requests containing dropped fail, as on a lost network.
 	static Scene connected(string dropped = null) {
-		DorteVan.friendImages.Clear();
-		DorteVan.scoresFB.Clear();
+		FacebookManager.friendImages.Clear();
+		FacebookManager.scoresFB.Clear();
 		var scene = Launch.Start();
 		scene.Run("wait 1");
 		scene.Run("GameFlow.OnPlay");
@@ -43,15 +43,15 @@ public class FacebookTests {
 	public void ConnectingShowsACardForEachFriendWithAScoreAndAsksTheScoresAgain() {
 		// The profile lost on the network is asked again until it comes.
 		var scene = connected("/me?fields");
-		Assert.Null(DorteVan.instance.userName);
+		Assert.Null(FacebookManager.instance.userName);
 		FB.unreachable = null;
 		scene.Run("wait 1");
 		Assert.True(FB.IsLoggedIn);
-		var dorteVan = DorteVan.instance;
+		var facebookManager = FacebookManager.instance;
 		Assert.Equal("100001", PlayerPrefs.GetString("FACEBOOK_uid"));
-		Assert.True(dorteVan.haveUserPicture);
-		Assert.Equal("Alex", dorteVan.userName);
-		Assert.Equal(4, DorteVan.friends.Count);
+		Assert.True(facebookManager.haveUserPicture);
+		Assert.Equal("Alex", facebookManager.userName);
+		Assert.Equal(4, FacebookManager.friends.Count);
 		var bindings = facebookBindings.instance;
 		Assert.Equal(new[] { "Sam Lee", "Kim Park", "Noa Cohen" }, bindings.friends.Select(f => f.name));
 		Assert.Equal("Record 5", bindings.friends[1].scoreLabel.text);
@@ -61,7 +61,7 @@ public class FacebookTests {
 		Assert.True(scene.flow.fbUI.friends.activeSelf);
 
 		int asked = 0;
-		dorteVan.facebook_ScoreListLoaded += l => asked++;
+		facebookManager.facebook_ScoreListLoaded += l => asked++;
 		scene.Run("wait 21");
 		Assert.Equal(2, asked);
 		Assert.Equal(3, bindings.friends.Count);
@@ -102,11 +102,11 @@ public class FacebookTests {
 
 		scene.Run("facebookUI.onYes");
 		scene.Run("wait 1");
-		Assert.True(DorteVan.instance.permission_publish_actions);
+		Assert.True(FacebookManager.instance.permission_publish_actions);
 		var bindings = facebookBindings.instance;
 		Assert.Equal(new[] { "Sam Lee" }, bindings.friends.Where(f => f.gameObject.activeSelf).Select(f => f.name));
 		scene.Run("wait 11");
-		Assert.Equal(3, DorteVan.instance.playerScore);
+		Assert.Equal(3, FacebookManager.instance.playerScore);
 
 		scene.Run("facebookFriend.OnClick");
 		string printed = printedBy(scene, "facebookUI.defyFriends", "wait 1");
@@ -144,7 +144,7 @@ public class FacebookTests {
 
 		// Below it, once the posted score has come back, after more than two wins in all: the brag.
 		scene.Run("wait 11");
-		Assert.Equal(2, DorteVan.instance.playerScore);
+		Assert.Equal(2, FacebookManager.instance.playerScore);
 		flow.ingameHud.currentLvl = 1;
 		SettingsManager.NGamesDone.val = 3;
 		flow.gameOver();
@@ -187,22 +187,22 @@ public class FacebookTests {
 	}
 
 	[Fact]
-	public void DorteVansOtherCallsReachTheServiceAndCallBack() {
+	public void FacebookManagersOtherCallsReachTheServiceAndCallBack() {
 		connected();
-		var dorteVan = DorteVan.instance;
+		var facebookManager = FacebookManager.instance;
 		string photo = null;
-		dorteVan.uploadAPicture(new Texture2D(8, 8), r => photo = (string)r.ResultDictionary["id"]);
+		facebookManager.uploadAPicture(new Texture2D(8, 8), r => photo = (string)r.ResultDictionary["id"]);
 		Host.Frame();
 
 		string printed = Launch.Printed(() => {
-			dorteVan.feed("", "caption", "https://pictures.example/1.png", "name", "https://game.example/");
-			dorteVan.feedWithUploadedPhoto("caption", photo, "name", "https://game.example/");
+			facebookManager.feed("", "caption", "https://pictures.example/1.png", "name", "https://game.example/");
+			facebookManager.feedWithUploadedPhoto("caption", photo, "name", "https://game.example/");
 		});
 		Assert.Contains("picture https://pictures.example/1.png", printed);
 		Assert.Contains("photo.php?fbid=" + photo, printed);
 
 		bool done = false;
-		printed = Launch.Printed(() => dorteVan.challengeFriends(4, new[] { "100003" }, () => done = true));
+		printed = Launch.Printed(() => facebookManager.challengeFriends(4, new[] { "100003" }, () => done = true));
 		Host.Frame();
 		Assert.True(done);
 		Assert.Contains("Can you beat level 4 in Find the Ball?", printed);

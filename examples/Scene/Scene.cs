@@ -261,8 +261,8 @@ public class Scene {
 		flow.timeAnim = 0.3f;
 		flow.toremoveifbuy = new List<GameObject>();
 		make<MyEventHandler>("EventHandler", root);
-		var dorteVan = make<DorteVan>("Facebook", root);
-		var bindings = dorteVan.gameObject.AddComponent<facebookBindings>();
+		var facebookManager = make<FacebookManager>("Facebook", root);
+		var bindings = facebookManager.gameObject.AddComponent<facebookBindings>();
 
 		// Home, with its menu spread by AlignedLeft.
 		flow.panelHome = panel("Home", root);

@@ -10,11 +10,11 @@ using Facebook.MiniJSON;
 /// Persistent singleton around the Facebook SDK: it signs the player in, loads photo, name and
 /// friends, polls the app's scores, and reports everything through events.
 /// </summary>
-public class DorteVan : MonoBehaviour
+public class FacebookManager : MonoBehaviour
 {
     //----------------------- SINGLETON --------------------------------------
 
-    private static DorteVan _instance;
+    private static FacebookManager _instance;
     /// <summary>
     /// Set true just before a Facebook dialog or login opens and false in its callback, so other
     /// code can tell a dialog is showing.
@@ -44,7 +44,7 @@ public class DorteVan : MonoBehaviour
     public event Action<Texture> facebook_GotPlayerPhoto = (Texture texture) => { };
     public event Action<string> facebook_GotPlayerName = (string name) => { };
 
-    public static DorteVan instance { get { return _instance; } }
+    public static FacebookManager instance { get { return _instance; } }
 
     /// <summary>
     /// Both stay null until APICallback parses a successful /me response.
