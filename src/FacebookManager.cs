@@ -348,7 +348,7 @@ public class FacebookManager : MonoBehaviour
                 if (string.Equals(userId, lastUID))
                 {
                     playerScore = getScoreFromEntry(entry);
-                    facebook_GotPlayerScore(getScoreFromEntry(entry));
+                    facebook_GotPlayerScore(playerScore);
                 }
 
                 // The old entry for the same user id is removed before the new one is added, so
@@ -358,7 +358,7 @@ public class FacebookManager : MonoBehaviour
 
                 foreach (Dictionary<string, object> i in scoresFB)
                 {
-                    if ((((Dictionary<string, object>)(entry["user"]))["id"]).Equals(((Dictionary<string, object>)(i["user"]))["id"]))
+                    if (userId.Equals(((Dictionary<string, object>)i["user"])["id"]))
                     {
                         alreadyInScoresFB = true;
                         alreadyInScore = i;
@@ -437,8 +437,6 @@ public class FacebookManager : MonoBehaviour
     public void feed(string told, string linkCaption, string photoUploadedID, string linkname, string link)
     {
 
-        string MESSAGE = linkCaption;
-
         FacebookDelegate<IShareResult> callback = result2 =>
         {
             WAITFORFACEBOOKUI = false;
@@ -446,19 +444,17 @@ public class FacebookManager : MonoBehaviour
 
         // Both link and photoUploadedID must be absolute URIs here, otherwise the Uri constructor
         // throws before any dialog opens.
-        FB.FeedShare(string.Empty, new Uri(link), linkname, MESSAGE, string.Empty, new Uri(photoUploadedID), string.Empty, callback);
+        FB.FeedShare(string.Empty, new Uri(link), linkname, linkCaption, string.Empty, new Uri(photoUploadedID), string.Empty, callback);
     }
 
     public void feedWithUploadedPhoto(string linkCaption, string photoUploadedID, string linkname, string link)
     {
-         string MESSAGE = linkCaption;
-
         // Unlike feed, photoUploadedID here is a photo id that is turned into a photo page URL.
         FB.FeedShare(
             string.Empty,
             new Uri(link),
             linkname,
-            MESSAGE,
+            linkCaption,
             string.Empty,
             new Uri("https://www.facebook.com/photo.php?fbid=" + photoUploadedID),
             string.Empty
@@ -471,13 +467,11 @@ public class FacebookManager : MonoBehaviour
     /// </summary>
     void onAuthorizedBrag(IGraphResult result, string facebook_brag_linkCaption, string facebook_brag_linkName, string facebookbrag_Link, Action cont)
     {
-        string MESSAGE = facebook_brag_linkCaption;
-        string TOPTEXT = facebook_brag_linkName;
         FB.FeedShare(
             string.Empty,
             new Uri(facebookbrag_Link),
-            TOPTEXT,
-            MESSAGE,
+            facebook_brag_linkName,
+            facebook_brag_linkCaption,
             string.Empty,
             null,
             string.Empty,

@@ -10,8 +10,8 @@ public class FieldOfViewContext : MonoBehaviour {
 
 	public void Start () {
 		initialPosition = this.transform.position;
-		game.onStartShuffle += new System.Action(onStartShuffle);
-		game.onGoodJob += new System.Action(onGoodJob);
+		game.onStartShuffle += onStartShuffle;
+		game.onGoodJob += onGoodJob;
 	}
 
 	void onStartShuffle()

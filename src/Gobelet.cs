@@ -67,8 +67,7 @@ public class Gobelet : MonoBehaviour {
 
 	public float comoveDemoTime(Vector3 v) {
 		Vector3 position = transform.localPosition;
-		float timeSwitch = this.timeSwitch * (v - position).magnitude * .75f;
-		return timeSwitch;
+		return timeSwitch * (v - position).magnitude * .75f;
 	}
 
 	public IEnumerator coMoveDemo(Vector3 v) {

@@ -17,12 +17,7 @@ public class SquareSize : MonoBehaviour {
 	/// Share of screen width taken by 320 dp, e.g. density 2 on 1280 px gives 0.5.
 	/// </summary>
 	float getPercent(){
-		float percentX;
-
-		int sWidth = Screen.width;
-		percentX = ( 320 * Density / sWidth );
-		
-		return percentX;
+		return 320 * Density / Screen.width;
 	}
 	
 	void Update () {

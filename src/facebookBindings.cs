@@ -91,11 +91,9 @@ public class facebookBindings : MonoBehaviour {
 		instance_ = this;
 		friends = new List<facebookFriend>();
 
-		FacebookManager.instance.facebook_ScoreListLoaded += 
-			new System.Action<List<object>>(listScoresLoaded);
+		FacebookManager.instance.facebook_ScoreListLoaded += listScoresLoaded;
 
-		FacebookManager.instance.facebook_GotAnOpponentPhoto += 
-			new System.Action<string, Texture>(loadPhoto);
+		FacebookManager.instance.facebook_GotAnOpponentPhoto += loadPhoto;
 	}
 
 
