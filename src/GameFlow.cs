@@ -349,7 +349,7 @@ public class GameFlow : MonoBehaviour {
 	}
 	
 	public IEnumerator loadLvl(int lvl) {
-		game.SwitchBall(lvl / 10);
+		game.SwitchBall(lvl / IngameHud.NLVLPERBALL);
 		ingameHud.loadgame(lvl);
 		yield return 1;
 	}

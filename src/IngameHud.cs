@@ -131,7 +131,7 @@ public class IngameHud : MonoBehaviour {
 		if (currentLvl - lastLost == 3)
 			PluginScript.Instance.submitAchievement("com.renrivan.game.Bonneteau.Find3row");
 
-		if (currentLvl - lastLost == NLVLPERBALL)
+		if (currentLvl - lastLost == 10)
 			PluginScript.Instance.submitAchievement("com.renrivan.game.Bonneteau.Find10row");
 
 
