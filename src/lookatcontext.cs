@@ -20,7 +20,7 @@ public class lookatcontext : MonoBehaviour {
 	/// </summary>
 	void onLose(){
 		if (!game.demo) {
-			StartCoroutine (shuffle ());
+			StartCoroutine (shake ());
 		}
 	}
 
@@ -28,7 +28,7 @@ public class lookatcontext : MonoBehaviour {
 	/// Horizontal shake over 0.5 s of game time. Amplitude sin(f·π)·0.1 rises to 0.1 at mid-way and
 	/// falls back, and onreset restores initialPosition.
 	/// </summary>
-	IEnumerator shuffle(){
+	IEnumerator shake(){
 		float timeAnim = 0.5f;
 		float startt = game.time;
 		while (game.time-startt < timeAnim) {
